@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Timers;
 using SharpDX.Direct3D;
@@ -51,9 +52,11 @@ namespace BoosterCube
                 if (Directory.Exists(folder)) {
                     Console.WriteLine("> Scanning: " + folder);
                     try {
-                        // If listing throws, for example on an unreadable subfolder, the catch
-                        // below skips both passes for this whole root.
-                        string[] allFiles = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
+                        // An unreadable subfolder is listed but not entered, so the rest of the
+                        // root is still cleaned; only an unreadable root is skipped by the catch below.
+                        var allFiles = new List<string>();
+                        var dirs = new List<string>();
+                        ListAll(folder, allFiles, dirs);
                         foreach (string file in allFiles) {
                             try {
                                 File.Delete(file);
@@ -67,8 +70,7 @@ namespace BoosterCube
                             }
                         }
                         Console.WriteLine("Deleting Temp Folders...");
-                        var dirs = Directory.GetDirectories(folder, "*", SearchOption.AllDirectories);
-                        // Directory.GetDirectories lists each parent before its children, so
+                        // ListAll lists each parent before its children, so
                         // deleting a parent recursively removes its subfolders, and later entries
                         // for them only print "Folder does not exist".
                         foreach (string dir in dirs) {
@@ -87,17 +89,35 @@ namespace BoosterCube
             Console.WriteLine($"[{(DoneTasks += 1)}/3] Completed deletion of temp folders");
         }
 
+        private void ListAll(string folder, List<string> files, List<string> dirs) {
+            files.AddRange(Directory.GetFiles(folder));
+            foreach (string dir in Directory.GetDirectories(folder)) {
+                dirs.Add(dir);
+                try {
+                    ListAll(dir, files, dirs);
+                }
+                catch (UnauthorizedAccessException) {
+                    // Its deletion below reports the error.
+                }
+            }
+        }
+
 
 private void ClearGPUCache() {
     Console.WriteLine("-> Clearing GPU Cache");
     
-    var device = new Device(DriverType.Hardware);
-    var context = device.ImmediateContext;
-    
-    context.ClearState();
-    
-    // The shared counter only numbers progress lines; nothing checks that it reaches 3.
-    Console.WriteLine($"[{(DoneTasks += 1)}/3] Completed clearing GPU cache");
+    try {
+        using (var device = new Device(DriverType.Hardware))
+        using (var context = device.ImmediateContext) {
+            context.ClearState();
+        }
+        
+        // The shared counter only numbers progress lines; nothing checks that it reaches 3.
+        Console.WriteLine($"[{(DoneTasks += 1)}/3] Completed clearing GPU cache");
+    }
+    catch (Exception ex) {
+        Console.WriteLine("Error clearing GPU cache: " + ex.Message);
+    }
 }
 
         /// <summary>
@@ -134,15 +154,17 @@ private void ClearGPUCache() {
             {
                 // Opened writable so the tree can be deleted. A null result means the key does not
                 // exist under the current user.
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(keyPath, true);
-                if (key != null)
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(keyPath, true))
                 {
-                    key.DeleteSubKeyTree("");
-                    Console.WriteLine("Deleted registry key: " + keyPath);
-                }
-                else
-                {
-                    Console.WriteLine("Registry key not found: " + keyPath);
+                    if (key != null)
+                    {
+                        key.DeleteSubKeyTree("");
+                        Console.WriteLine("Deleted registry key: " + keyPath);
+                    }
+                    else
+                    {
+                        Console.WriteLine("Registry key not found: " + keyPath);
+                    }
                 }
             }
             catch (Exception e)
@@ -153,13 +175,11 @@ private void ClearGPUCache() {
 
 
         public void Run() {
-            string computerUser = Environment.UserName;
-
-            // The user temp path is built from the account name, so a profile folder with a
-            // different name is reported as missing.
+            // The user temp folder is found from the profile's own local app data folder, wherever
+            // the profile lives and whatever its folder is named.
             string[] tempFolders = {
                 @"C:\Windows\Prefetch",
-                @"C:\Users\" + computerUser + @"\AppData\Local\Temp",
+                Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp"),
                 @"C:\Windows\Temp"
             };
 
