@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Timers;
 using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
 using Microsoft.Win32;
 using System.Threading;
-using System.Security.Principal;
 using Timer = System.Timers.Timer;
 
 namespace BoosterCube
